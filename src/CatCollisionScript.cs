@@ -91,7 +91,7 @@ public class CatCollisionScript : MonoBehaviour
                 this.goatCollidedWithObjectType(collision.gameObject.transform.parent.tag);
                 // Must run after the tag lookup because the popup shows the score field.
                 DisplayTextOnCollision();
-                GoatCollisionWithObjectType_(collision.gameObject);
+                GoatCollisionWithObjectType_?.Invoke(collision.gameObject);
             }
 
             // Applied on every Hurdle or Enemy contact, repeats included. Nothing in this class

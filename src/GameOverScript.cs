@@ -270,5 +270,6 @@ public class GameOverScript : MonoBehaviour {
 
 	public void SendFeedbackMail()
 	{
+		Application.OpenURL("mailto:feedback@example.com?subject=Pet%20Game%20Feedback");
 	}
 }
