@@ -31,10 +31,10 @@ public static class Program {
 	}
 
 	static void Hit (string name) {
-		int popups = Engine.objects.FindAll (g => g.name == "ScorePopup(Clone)").Count;
+		int objects = Engine.objects.Count;
 		Touch (name);
-		GameObject popup = Engine.objects.FindLast (g => g.name == "ScorePopup(Clone)");
-		Console.WriteLine ($"hit {name}: goat {goat.GetComponent<Animation> ().playing}, new popups {Engine.objects.FindAll (g => g.name == "ScorePopup(Clone)").Count - popups}, award shown {popup?.GetComponent<TextMesh> ().text}, time scale {Time.timeScale}, tag now {Engine.objects.Find (g => g.name == name)?.tag}");
+		string shown = Engine.objects.Count > objects ? Engine.objects[objects].GetComponent<TextMesh> ().text : "nothing new";
+		Console.WriteLine ($"hit {name}: goat {goat.GetComponent<Animation> ().playing}, award shown {shown}, time scale {Time.timeScale}, tag now {Engine.objects.Find (g => g.name == name)?.tag}");
 	}
 
 	static void Click (string name) {
@@ -72,6 +72,7 @@ public static class Program {
 		Console.WriteLine ($"Dachschund1 agent heads for {Get<NavMeshAgent> ("Dachschund1").destination}, goat at {goat.transform.position}");
 		Stand ("tunnelCheck");
 		Stand ("Terrain");
+		Stand ("Plane3");
 
 		// Chaser planes by collision (job 1).
 		Touch ("Plane4");

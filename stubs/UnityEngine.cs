@@ -217,7 +217,7 @@ namespace UnityEngine {
 		// Reads the PNG beside the build; its header holds the width and height.
 		public static Object Load (string path, Type type) {
 			byte[] png = File.ReadAllBytes (Path.Combine (AppContext.BaseDirectory, "Resources", path + ".png"));
-			return new Texture2D { name = path, width = BinaryPrimitives.ReadInt32BigEndian (png.AsSpan (16)), height = BinaryPrimitives.ReadInt32BigEndian (png.AsSpan (20)) };
+			return new Texture2D { width = BinaryPrimitives.ReadInt32BigEndian (png.AsSpan (16)), height = BinaryPrimitives.ReadInt32BigEndian (png.AsSpan (20)) };
 		}
 	}
 
