@@ -224,7 +224,7 @@ public class GameOverScript : MonoBehaviour {
 			Camera.main.GetComponent<AudioSource>().PlayOneShot(clciksound);
 			mainMenuButton.SetActive(true);
 			restartButton.SetActive(true);
-			nextButton.SetActive(true);
+			nextButton.SetActive(PlayerPrefs.GetInt("Level") < 15);
 			Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.petgame");
 			
 			// After this the prompt stays off for good. No and Feedback leave RateUs unset, so the
@@ -241,7 +241,7 @@ public class GameOverScript : MonoBehaviour {
 			Camera.main.GetComponent<AudioSource>().PlayOneShot(clciksound);
 			mainMenuButton.SetActive(true);
 			restartButton.SetActive(true);
-			nextButton.SetActive(true);
+			nextButton.SetActive(PlayerPrefs.GetInt("Level") < 15);
 			SendFeedbackMail();
 			dialog.SetActive(false);
 		}

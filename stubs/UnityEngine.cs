@@ -83,10 +83,19 @@ namespace UnityEngine {
 		public void SetActive (bool value) { activeSelf = value; }
 		public T GetComponent<T> () => components.OfType<T> ().FirstOrDefault ();
 
+		// As in the engine, Awake runs as the component is added.
 		public T AddComponent<T> () where T : Component, new () {
-			T c = new T ();
+			T c;
+			Engine.constructing = true;
+			try {
+				c = new T ();
+			} finally {
+				Engine.constructing = false;
+			}
 			c.gameObject = this;
 			components.Add (c);
+			if (c is MonoBehaviour b)
+				Engine.Call (b, "Awake");
 			return c;
 		}
 
@@ -215,7 +224,10 @@ namespace UnityEngine {
 
 	public static class Resources {
 		// Reads the PNG beside the build; its header holds the width and height.
+		// As in the engine, it refuses to load while a script's constructor runs (Awake or Start may).
 		public static Object Load (string path, Type type) {
+			if (Engine.constructing)
+				throw new InvalidOperationException ("Resources.Load is not allowed in a MonoBehaviour constructor");
 			byte[] png = File.ReadAllBytes (Path.Combine (AppContext.BaseDirectory, "Resources", path + ".png"));
 			return new Texture2D { width = BinaryPrimitives.ReadInt32BigEndian (png.AsSpan (16)), height = BinaryPrimitives.ReadInt32BigEndian (png.AsSpan (20)) };
 		}
@@ -277,6 +289,7 @@ namespace UnityEngine {
 		public static readonly Dictionary<string, Action> builders = new Dictionary<string, Action> ();
 		public static readonly List<GameObject> objects = new List<GameObject> ();
 		public static string level, pending;
+		internal static bool constructing;
 		internal static readonly List<(MonoBehaviour b, IEnumerator e, float at)> routines = new List<(MonoBehaviour, IEnumerator, float)> ();
 		internal static readonly List<(Object o, float at)> doomed = new List<(Object, float)> ();
 		static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour> ();
