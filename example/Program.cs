@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.AI;
 
 /// <summary>
-/// The start: does the engine's part. Loads GamePlay, plays one round through every job, then the
+/// The start: does the engine's part. Loads GamePlay, plays one round, then the
 /// Game Over screen and its buttons, printing what the scripts did at each step.
 /// </summary>
 public static class Program {
@@ -64,7 +64,7 @@ public static class Program {
 		Engine.Frame ();
 		Console.WriteLine ("GamePlay loaded");
 
-		// Standing, as the downward raycast finds the ground (jobs 2 and 7).
+		// Standing, as the downward raycast finds the ground.
 		Stand ("Terrain");
 		Stand ("Plane1");
 		Stand ("Plane3");
@@ -74,7 +74,7 @@ public static class Program {
 		Stand ("Terrain");
 		Stand ("Plane3");
 
-		// Chaser planes by collision (job 1).
+		// Chaser planes by collision.
 		Touch ("Plane4");
 		Console.WriteLine ($"touch Plane4: {Chaser ("cu_cat4")}");
 		Touch ("Plane4", true);
@@ -82,7 +82,7 @@ public static class Program {
 		Touch ("Plane2");
 		Console.WriteLine ($"touch Plane2: {Chaser ("Dachschund2")}");
 
-		// Tunnel camera (job 3).
+		// Tunnel camera.
 		Touch ("Tunnel");
 		Console.WriteLine ($"touch Tunnel: {Camera ()}");
 		goat.SendMessage ("OnTriggerEnter", Get<Collider> ("Terrain"));
@@ -90,7 +90,7 @@ public static class Program {
 		goat.SendMessage ("OnTriggerEnter", Get<Collider> ("tunnelCheck"));
 		Console.WriteLine ($"trigger tunnelCheck: {Camera ()}");
 
-		// Obstacle awards (job 4), with a listener on the award event.
+		// Obstacle awards, with a listener on the award event.
 		CatCollisionScript.GoatCollisionWithObjectType_ += hit => Console.WriteLine ("award event for " + hit.name);
 		Hit ("Dustbin");
 		Hit ("Dustbin");
@@ -103,11 +103,11 @@ public static class Program {
 		Frames (110);
 		Console.WriteLine ($"popups after 2 s: {Engine.objects.FindAll (g => g.name == "ScorePopup(Clone)").Count}");
 
-		// The animation-complete event (job 8).
+		// The animation-complete event.
 		goat.SendMessage ("onAnimationCompleteEvent");
 		Console.WriteLine ($"animation event: goat plays {goat.GetComponent<Animation> ().playing}");
 
-		// The countdown bar (job 9).
+		// The countdown bar.
 		GameTimer timer = Get<GameTimer> ("Timer");
 		timer.SetTimeDuration (4);
 		timer.StartTime ();
@@ -127,7 +127,7 @@ public static class Program {
 		}
 		Console.WriteLine ($"10 s more: elapsed {timer.GetElapsedTime ()}, toggles {toggles}");
 
-		// A cat lets go (job 6), then a dog ends the round (job 5).
+		// A cat lets go, then a dog ends the round.
 		Touch ("cu_cat3", true);
 		Frames (50);
 		Console.WriteLine ($"cu_cat3 lets go: Way_Points {Get<Way_Points> ("cu_cat3").enabled}, cat walks to {GameObject.Find ("cu_cat3").transform.position}");
@@ -138,7 +138,7 @@ public static class Program {
 			Engine.Frame ();
 		Console.WriteLine ($"{frames * Engine.step * Time.timeScale:0.##} scaled s later: GameOver = {PlayerPrefs.GetString ("GameOver")}, level {Engine.level} loaded");
 
-		// The Game Over screen (jobs 10 to 13).
+		// The Game Over screen.
 		PlayerPrefs.SetInt ("Level", 3);
 		PlayerPrefs.SetInt ("UnlockedLevel", 3);
 		PlayerPrefs.SetInt ("Time", 42);
