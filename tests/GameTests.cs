@@ -7,10 +7,10 @@ using Xunit;
 // The engine's state is static: the tests run one at a time, each on a freshly loaded level.
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-public class JobTests {
+public class GameTests {
 	GameObject goat;
 
-	public JobTests () {
+	public GameTests () {
 		PlayerPrefs.DeleteAll ();
 		Time.timeScale = 1;
 		Levels.Register ();
