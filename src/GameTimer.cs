@@ -43,7 +43,7 @@ public class GameTimer : MonoBehaviour
 		GUI.depth = 2;
 		
 		DrawBackground (520, 20, texture_gameplay_timerbar_back, -5, -5);
-		DrawTimeBarBackground (525, 25, texture_gameplay_timebar, -5, -5);
+		DrawTimeBar (525, 25, texture_gameplay_timebar, -5, -5);
 		
 		DrawBackground (445, 0, texture_gameplay_timebar_clock, -10, -10);
 	}
@@ -55,7 +55,7 @@ public class GameTimer : MonoBehaviour
 		GUI.DrawTexture (new Rect (Utils.getX (x), Utils.getY (y), Utils.getX (texture_.width), Utils.getY (texture_.height+offsetY)), texture_);
 	}
 	
-	private void DrawTimeBarBackground (float x, float y, Texture2D texture_, float offsetX, float offsetY)
+	private void DrawTimeBar (float x, float y, Texture2D texture_, float offsetX, float offsetY)
 	{
 		offsetX = Utils.getX (texture_.width) * (offsetX / 100);
 		offsetY = Utils.getY (texture_.height) * (offsetY / 100);
